@@ -37,6 +37,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (var g in live.Where(g => g.transform.parent == null).ToList())
+				Kill(g);
 			Output.Clear();
 			live = new List<GameObject>();
 			pendingAwake = new List<GameObject>();
