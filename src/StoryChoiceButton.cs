@@ -10,7 +10,6 @@ public class StoryChoiceButton : MonoBehaviour {
 
 	public void OnButtonClick()
 	{
-		AudioManager.Instance.PlaySe("cursor7", 1f);
 		FindObjectOfType<StoryManager>().JumpToLabel(labelName);
 		Destroy(choiceWindow);
 	}

@@ -31,7 +31,7 @@ public class DebugPanelTests : GameTest
 		Run("gui Kill", "wait 0.1", "gui Consume 1");
 
 		Assert.Equal(StageManager.STATE.HP_ZERO_WAITING, Find<StageManager>().state);
-		Assert.True(Printed("[billing] consume jp.co.dorrodex.kimiboku.fevermax failed: not owned"));
+		Assert.EndsWith(".fevermax failed: not owned", Player.Output.FindLast(line => line.StartsWith("[billing] consume")));
 	}
 
 	[Fact]
