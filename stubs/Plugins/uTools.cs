@@ -28,8 +28,6 @@ namespace uTools
 		}
 
 		protected abstract void Apply(float f);
-
-		protected static Vector3 Lerp(Vector3 a, Vector3 b, float f) => new Vector3(a.x + (b.x - a.x) * f, a.y + (b.y - a.y) * f, a.z + (b.z - a.z) * f);
 	}
 
 	public class uTweenPosition : uTweener
@@ -38,7 +36,7 @@ namespace uTools
 
 		public void Toggle() => target = 1f - target;
 
-		protected override void Apply(float f) => transform.position = Lerp(from, to, f);
+		protected override void Apply(float f) => transform.position = Vector3.Lerp(from, to, f);
 	}
 
 	public class uTweenScale : uTweener
@@ -47,7 +45,7 @@ namespace uTools
 
 		public void Play(PlayDirection dir) => target = dir == PlayDirection.Toggle ? 1f - target : dir == PlayDirection.Forward ? 1f : 0f;
 
-		protected override void Apply(float f) => transform.localScale = Lerp(from, to, f);
+		protected override void Apply(float f) => transform.localScale = Vector3.Lerp(from, to, f);
 	}
 
 	public class uTweenAlpha : uTweener
@@ -62,7 +60,7 @@ namespace uTools
 			if (image != null)
 			{
 				Color c = image.color;
-				c.a = from + (to - from) * f;
+				c.a = Mathf.Lerp(from, to, f);
 				image.color = c;
 			}
 		}
