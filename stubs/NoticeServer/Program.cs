@@ -12,7 +12,7 @@ public static class NoticeServer
 		var listener = new HttpListener();
 		listener.Prefixes.Add(prefix);
 		listener.Start();
-		string root = new Uri(prefix.Replace("://+", "://localhost").Replace("://*", "://localhost")).AbsolutePath;
+		string root = new Uri(prefix).AbsolutePath;
 		var thread = new Thread(() =>
 		{
 			while (listener.IsListening)

@@ -1,4 +1,4 @@
-// Stand-in for the Android in-app billing plug-in: a small product list; a purchase pays only when a test sets it to.
+// Stand-in for the Android in-app billing plug-in (and its P31RestKit.MiniJSON namespace): a small product list; a purchase pays only when a test sets it to.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,8 +32,6 @@ public static class GoogleIABManager
 	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
 	public static event Action<GooglePurchase> purchaseSucceededEvent;
 	public static event Action<string, int> purchaseFailedEvent;
-	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-	public static event Action<string> consumePurchaseFailedEvent;
 
 	static readonly Dictionary<string, string> prices = new Dictionary<string, string>
 	{
@@ -47,12 +45,9 @@ public static class GoogleIABManager
 	{
 		var purchases = owned.ConvertAll(id => new GooglePurchase { productId = id });
 		var infos = new List<GoogleSkuInfo>();
-		foreach (string id in skus ?? new string[0])
+		foreach (string id in skus)
 		{
-			if (prices.ContainsKey(id))
-			{
-				infos.Add(new GoogleSkuInfo { productId = id, price = prices[id] });
-			}
+			infos.Add(new GoogleSkuInfo { productId = id, price = prices[id] });
 		}
 		Player.Print("[billing] query " + infos.Count + " products");
 		queryInventorySucceededEvent?.Invoke(purchases, infos);
@@ -60,11 +55,10 @@ public static class GoogleIABManager
 
 	internal static void Purchase(string sku, bool paid)
 	{
-		string error = !paid ? "not paid" : !prices.ContainsKey(sku) ? "unknown product" : owned.Contains(sku) ? "already owned" : null;
-		if (error != null)
+		if (!paid)
 		{
-			Player.Print("[billing] purchase " + sku + (paid ? " failed: " : " ") + error);
-			purchaseFailedEvent?.Invoke(error, !paid ? 1 : owned.Contains(sku) ? 7 : 4);
+			Player.Print("[billing] purchase " + sku + " not paid");
+			purchaseFailedEvent?.Invoke("not paid", 1);
 			return;
 		}
 		owned.Add(sku);
@@ -77,11 +71,9 @@ public static class GoogleIABManager
 		if (!owned.Remove(sku))
 		{
 			Player.Print("[billing] consume " + sku + " failed: not owned");
-			consumePurchaseFailedEvent?.Invoke("not owned");
 			return;
 		}
 		Player.Print("[billing] consumed " + sku);
-		consumePurchaseSucceededEvent?.Invoke(new GooglePurchase { productId = sku });
 	}
 }
 

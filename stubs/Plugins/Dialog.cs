@@ -6,20 +6,15 @@ public static class Dialog
 {
 	public static void ShowTitleDialog(string title) => Print(title);
 
-	internal static void Print(string text) => Player.Print("[dialog] " + (text ?? "").Replace("\n", " / "));
+	internal static void Print(string text) => Player.Print("[dialog] " + text.Replace("\n", " / "));
 }
 
 public class DialogManager
 {
 	public static DialogManager Instance { get; } = new DialogManager();
 	string[] labels = new string[0];
-	Action<bool> callback;
 
 	public void SetLabel(string yes, string no, string cancel) => labels = new[] { yes, no, cancel };
 
-	public void ShowSelectDialog(string title, string body, Action<bool> callback)
-	{
-		this.callback = callback;
-		Dialog.Print(title + ": " + body + " [" + string.Join("/", labels) + "]");
-	}
+	public void ShowSelectDialog(string title, string body, Action<bool> callback) => Dialog.Print(title + ": " + body + " [" + string.Join("/", labels) + "]");
 }

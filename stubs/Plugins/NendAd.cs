@@ -16,8 +16,6 @@ namespace NendUnityPlugin.AD
 
 	public class NendAdBanner : MonoBehaviour
 	{
-		public void Show() => Player.Print("[ad] banner show");
-
 		public void Hide() => Player.Print("[ad] banner hide");
 	}
 }

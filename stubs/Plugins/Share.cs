@@ -15,6 +15,5 @@ public static class Share
 	public static void TwitterWithImage(string text, string imagePath, Action<bool> callback = null)
 	{
 		Player.Print("[share] Twitter: " + text + " image=" + (imagePath ?? "none"));
-		callback?.Invoke(true);
 	}
 }

@@ -16,7 +16,7 @@ public static class UnityAds
 
 	public static void Show(Action<bool> callback)
 	{
-		Player.Print(ready ? "[ad] video ad watched" : "[ad] video ad not ready");
-		callback?.Invoke(ready);
+		Player.Print("[ad] video ad watched");
+		callback(true);
 	}
 }

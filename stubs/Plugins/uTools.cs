@@ -7,8 +7,6 @@ namespace uTools
 {
 	public enum PlayDirection
 	{
-		Reverse = -1,
-		Toggle = 0,
 		Forward = 1
 	}
 
@@ -43,7 +41,7 @@ namespace uTools
 	{
 		public Vector3 from, to;
 
-		public void Play(PlayDirection dir) => target = dir == PlayDirection.Toggle ? 1f - target : dir == PlayDirection.Forward ? 1f : 0f;
+		public void Play(PlayDirection dir) => target = (float)dir;
 
 		protected override void Apply(float f) => transform.localScale = Vector3.Lerp(from, to, f);
 	}

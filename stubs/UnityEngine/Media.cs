@@ -14,22 +14,19 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture;
-		public Rect rect;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture.name }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, name = texture.name }; }
 	}
 
 	public class AudioClip : Object { }
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public string sortingLayerName = "Default";
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class Canvas : Behaviour
@@ -70,7 +67,6 @@ namespace UnityEngine
 		double startedAt = double.NaN;
 		public bool isPlaying { get { return Player.time - startedAt < length; } }
 		public void Play() { startedAt = Player.time; }
-		public void Stop() { startedAt = double.NaN; }
 		internal override void OnAwake()
 		{
 			if (playAutomatically)
@@ -94,20 +90,19 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		internal virtual bool Hit(Vector3 p, Vector3 scale) { return false; }
 	}
 
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size = new Vector2(1, 1);
-		internal override bool Hit(Vector3 p, Vector3 s) { return Math.Abs(p.x - offset.x * s.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(p.y - offset.y * s.y) <= Math.Abs(size.y * s.y) / 2; }
+		internal override bool Hit(Vector3 p, Vector3 s) { return Math.Abs(p.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(p.y) <= Math.Abs(size.y * s.y) / 2; }
 	}
 
 	public class CircleCollider2D : Collider2D
 	{
 		public float radius = 0.5f;
-		internal override bool Hit(Vector3 p, Vector3 s) { return (p - new Vector3(offset.x * s.x, offset.y * s.y)).magnitude <= radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
+		internal override bool Hit(Vector3 p, Vector3 s) { return p.magnitude <= radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
 	}
 
 	public struct RaycastHit2D
@@ -138,7 +133,7 @@ namespace UnityEngine
 		static readonly HttpClient http = new HttpClient();
 		volatile bool done;
 		public bool isDone { get { return done; } }
-		public byte[] bytes { get; private set; } = new byte[0];
+		byte[] bytes = new byte[0];
 		public string error { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public Texture2D texture

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString() { return "(" + x.ToString("F1", CultureInfo.InvariantCulture) + ", " + y.ToString("F1", CultureInfo.InvariantCulture) + ")"; }
 	}
 
 	public struct Vector3
@@ -34,7 +33,6 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector3 v && v == this; }
 		public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
 		{
@@ -42,7 +40,6 @@ namespace UnityEngine
 			float m = d.magnitude;
 			return m <= maxDistanceDelta || m == 0 ? target : current + d / m * maxDistanceDelta;
 		}
-		public override string ToString() { return "(" + string.Join(", ", new[] { x, y, z }.Select(v => v.ToString("F1", CultureInfo.InvariantCulture))) + ")"; }
 	}
 
 	public struct Quaternion
@@ -55,7 +52,6 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
 	}
 
 	public struct Color
@@ -63,19 +59,16 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
 	}
 
 	public static class Time
 	{
 		public static float deltaTime { get { return Player.deltaTime; } }
-		public static float time { get { return (float)Player.time; } }
 	}
 
 	public static class Random
 	{
 		internal static System.Random rng = new System.Random();
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static float value { get { return rng.Next(16777217) / 16777216f; } }
@@ -85,19 +78,10 @@ namespace UnityEngine
 	{
 		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
-		public static int Max(int a, int b) { return Math.Max(a, b); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static int Abs(int v) { return Math.Abs(v); }
-		public static float Abs(float v) { return Math.Abs(v); }
-		public static float Floor(float v) { return (float)Math.Floor(v); }
-		public static float Ceil(float v) { return (float)Math.Ceiling(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
-		public static int RoundToInt(float v) { return (int)Math.Round(v); }
 	}
 
 	public static class Debug
@@ -109,7 +93,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		public static string loadedLevelName { get { return Player.scene; } }
 		public static void LoadLevel(string name) { Player.pendingScene = name; }
 		public static void OpenURL(string url) { Player.Print("[url] " + url); }
 	}
@@ -130,7 +113,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Player.mouse; } }
 		public static bool GetMouseButton(int button) { return button == 0 && Player.held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && Player.held && !Player.wasHeld; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && !Player.held && Player.wasHeld; }
 	}
 
 	public static class GUI
@@ -174,7 +156,7 @@ namespace UnityEngine
 						var p = line.Split('\t');
 						string v = Uri.UnescapeDataString(p[2]);
 						var c = CultureInfo.InvariantCulture;
-						prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, c) : p[0] == "f" ? float.Parse(v, c) : v;
+						prefs[Uri.UnescapeDataString(p[1])] = p[0] == "i" ? int.Parse(v, c) : v;
 					}
 				return prefs;
 			}
@@ -182,13 +164,10 @@ namespace UnityEngine
 
 		static T Get<T>(string key, T defaultValue) { return All.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { All[key] = value; }
-		public static void SetFloat(string key, float value) { All[key] = value; }
 		public static void SetString(string key, string value) { All[key] = value; }
 		public static bool HasKey(string key) { return All.ContainsKey(key); }
-		public static void DeleteKey(string key) { All.Remove(key); }
 		public static void DeleteAll() { All.Clear(); }
 
 		public static void Save()
@@ -197,8 +176,8 @@ namespace UnityEngine
 				return;
 			System.IO.File.WriteAllLines(File, prefs.Select(p =>
 			{
-				string type = p.Value is int ? "i" : p.Value is float ? "f" : "s";
-				string v = p.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+				string type = p.Value is int ? "i" : "s";
+				string v = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
 				return type + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(v);
 			}));
 		}

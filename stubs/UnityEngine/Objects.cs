@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Player.Clone(original, null, default); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Player.Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Player.Clone(original, null, default); }
 		public static void Destroy(Object obj)
 		{
 			if (obj is not null)
@@ -129,29 +128,13 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool on = true;
-		public bool enabled
-		{
-			get { return on; }
-			set
-			{
-				bool was = on;
-				on = value;
-				if (value && !was && awoken && gameObject.activeInHierarchy)
-					Player.Call(this, "OnEnable");
-			}
-		}
+		public bool enabled = true;
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool started;
-		internal override void OnAwake()
-		{
-			Player.Call(this, "Awake");
-			if (enabled)
-				Player.Call(this, "OnEnable");
-		}
+		internal override void OnAwake() { Player.Call(this, "Awake"); }
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var c = new Coroutine { owner = this, routine = routine, frame = Player.frameCount };
@@ -161,11 +144,6 @@ namespace UnityEngine
 			return c;
 		}
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Player.Call(this, methodName)); }
-		public void StopAllCoroutines()
-		{
-			foreach (var c in Player.routines.Where(c => c.owner == this))
-				c.done = true;
-		}
 	}
 
 	public class Transform : Component
@@ -181,8 +159,6 @@ namespace UnityEngine
 			set { localPosition = up == null ? value : value - up.position; }
 		}
 		public Transform parent { get { return up; } set { SetParent(value); } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public Transform FindChild(string name) { return children.FirstOrDefault(c => c.name == name); }
 		public void SetParent(Transform parent, bool worldPositionStays = true)
 		{
@@ -246,5 +222,4 @@ namespace UnityEngine
 		public MultilineAttribute(int lines) { }
 	}
 	public class SerializeField : Attribute { }
-	public class HideInInspector : Attribute { }
 }

@@ -127,10 +127,7 @@ namespace UnityEngine
 		internal static void Activate(GameObject g)
 		{
 			foreach (var c in g.comps.ToList())
-				if (!c.awoken)
-					Awaken(c);
-				else if (c is MonoBehaviour m && m.enabled)
-					Call(m, "OnEnable");
+				Awaken(c);
 			foreach (var ch in g.transform.children.ToList())
 				if (ch.gameObject.activeSelf)
 					Activate(ch.gameObject);
