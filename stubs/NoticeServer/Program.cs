@@ -89,16 +89,9 @@ public static class NoticeServer
 		{
 			dataDir = Path.Combine(AppContext.BaseDirectory, "data");
 		}
-		var listener = Start(prefix, dataDir);
+		Start(prefix, dataDir);
 		Console.WriteLine("notice server on " + prefix);
-		if (Console.IsInputRedirected)
-		{
-			Console.In.ReadToEnd();
-		}
-		else
-		{
-			Thread.Sleep(Timeout.Infinite);
-		}
-		listener.Stop();
+		// Serves until the process is ended (Ctrl+C or a signal).
+		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -118,7 +118,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static bool Button(Rect position, string text) { return Player.GuiButton(text); }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return Player.GuiSlider(value); }
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return Mathf.Clamp(Player.GuiSlider(value), leftValue, rightValue); }
 		public static void Label(Rect position, string text) { Player.gui.Add("label " + text); }
 	}
 

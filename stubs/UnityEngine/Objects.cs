@@ -205,7 +205,7 @@ namespace UnityEngine
 		}
 		internal void Step()
 		{
-			if (!routine.MoveNext())
+			if (!Player.Catch(routine.MoveNext, false))
 			{
 				done = true;
 				return;

@@ -23,7 +23,7 @@ namespace UnityEngine
 		internal static string scene = "", pendingScene, guiPress;
 		internal static double time, last;
 		internal static float deltaTime, sliderValue;
-		internal static bool press, held, wasHeld, guiHit;
+		internal static bool press, held, wasHeld, guiHit, paused;
 		internal static Vector3 pointer, mouse;
 		internal static List<string> gui = new List<string>(), lastGui = new List<string>();
 		static Stopwatch clock = Stopwatch.StartNew();
@@ -52,7 +52,7 @@ namespace UnityEngine
 			time = 0;
 			deltaTime = 0;
 			last = clock.Elapsed.TotalSeconds;
-			press = held = wasHeld = false;
+			press = held = wasHeld = paused = false;
 			pointer = mouse = Vector3.zero;
 			gui = new List<string>();
 			lastGui = new List<string>();
@@ -171,7 +171,21 @@ namespace UnityEngine
 					m = t.GetMethods(all).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
 				methods[key] = m;
 			}
-			return m?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
+			return Catch(() => m?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null), null);
+		}
+
+		// Like the Unity player, an exception thrown by the game is logged and the loop goes on.
+		internal static T Catch<T>(Func<T> call, T onError)
+		{
+			try
+			{
+				return call();
+			}
+			catch (Exception e)
+			{
+				Debug.LogError(e.GetType().Name + ": " + e.Message.Replace("\n", " "));
+				return onError;
+			}
 		}
 
 		static IEnumerable<MonoBehaviour> Behaviours() { return live.Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<MonoBehaviour>(); }
@@ -277,8 +291,16 @@ namespace UnityEngine
 				return true;
 			string rest = line.Trim().Substring(a[0].Length).Trim();
 			float[] f;
+			if (paused && new[] { "tap", "drag", "click", "gui", "slider", "pause" }.Contains(a[0]))
+			{
+				Print("[paused] the app is paused: " + a[0] + " does nothing until resume");
+				return true;
+			}
 			switch (a[0])
 			{
+				case "wait" when Nums(a, 1, out f) && paused:
+					Thread.Sleep(TimeSpan.FromSeconds(f[0]));
+					break;
 				case "wait" when Nums(a, 1, out f):
 					Wait(f[0]);
 					break;
@@ -313,7 +335,7 @@ namespace UnityEngine
 						Print("[click] " + rest + " is not interactable");
 					else
 					{
-						b.onClick.Invoke();
+						Catch(() => { b.onClick.Invoke(); return 0; }, 0);
 						Frame();
 					}
 					break;
@@ -333,9 +355,11 @@ namespace UnityEngine
 					break;
 				case "pause":
 				case "resume":
+					paused = a[0] == "pause";
 					foreach (var m in Behaviours().ToList())
-						Call(m, "OnApplicationPause", a[0] == "pause");
-					Frame();
+						Call(m, "OnApplicationPause", paused);
+					if (!paused)
+						Frame();
 					break;
 				case "show":
 					foreach (var r in live.Where(o => o.transform.parent == null).ToList())
