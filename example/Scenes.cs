@@ -58,6 +58,7 @@ public static class Scenes
 		fade.to = 0;
 		fade.duration = 0.5f;
 		story.textAudio = story.gameObject.AddComponent<AudioSource>();
+		story.textAudio.clip = Resources.Load<AudioClip>("Sound/se/text");
 		story.waitingFace = Art("face/wait");
 		story.randomFaceList = new List<Sprite> { Art("face/talk1"), Art("face/talk2"), Art("face/talk3") };
 		Obj("LevelManager").AddComponent<LevelManager>();
@@ -132,7 +133,7 @@ public static class Scenes
 		PopManager pop = Obj("PopManager").AddComponent<PopManager>();
 		pop.defaultPopPoint = Obj("defaultPopPoint", null, 0, -1.5f);
 		pop.restorePopPoint = Obj("restorePopPoint", null, 0, -3f);
-		GameObject ball = Item("ball", 0.3f);
+		GameObject ball = Item("ball", 0.3f, "coin_ball");
 		GameObject coin = Item("coin", 0.3f);
 		pop.normalPopData = new List<PopData> { Pop(ball, 3), Pop(coin, 1) };
 		pop.feverPopData = new List<PopData> { Pop(coin, 3), Pop(Item("coin_big", 0.4f), 1) };
@@ -273,11 +274,12 @@ public static class Scenes
 		});
 	}
 
-	static GameObject Item(string name, float radius)
+	// A pop item: MoneyManager collects the items whose tag starts with "coin".
+	static GameObject Item(string name, float radius, string tag = null)
 	{
 		return Player.Prefab(() => {
 			GameObject item = Obj(name);
-			item.tag = name;
+			item.tag = tag ?? name;
 			item.AddComponent<SpriteRenderer>().sprite = Art("item/" + name);
 			item.AddComponent<CircleCollider2D>().radius = radius;
 			return item;

@@ -18,9 +18,12 @@ public class AdManager : MonoBehaviour {
 		banner.Hide();
 	}
 
-	// The interstitial shows on return to the app.
+	// The interstitial shows on return to the app, only while the stage is in its normal state.
 	public void OnResumed()
 	{
-		ShowInterstitial();
+		if(FindObjectOfType<StageManager>().state == StageManager.STATE.NORMAL)
+		{
+			ShowInterstitial();
+		}
 	}
 }

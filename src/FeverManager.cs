@@ -48,6 +48,11 @@ public class FeverManager : MonoBehaviour {
 	void FeverStart()
 	{
 		isFever = true;
+
+		// The gauge starts filling again from empty; a full gauge set during the fever is kept
+		// for the next one.
+		PlayerPrefs.SetInt(feverGaugeMaxSaveKey, 0);
+		TimeManager.updateLastSaveDate(feverGaugeDateSaveKey);
 		feverSec = (float)FindObjectOfType<StatusManager>().GetLvParam("feverTime");
 		feverTimer = feverSec;
 		AudioManager.Instance.PlayBgm("fever");
@@ -56,10 +61,6 @@ public class FeverManager : MonoBehaviour {
 	void FeverEnd()
 	{
 		isFever = false;
-
-		// The gauge starts filling again from empty.
-		PlayerPrefs.SetInt(feverGaugeMaxSaveKey, 0);
-		TimeManager.updateLastSaveDate(feverGaugeDateSaveKey);
 		feverGauge.fillAmount = 0;
 
 		AudioManager.Instance.PlayBgm(stageManager.GetMainBgmName());

@@ -14,18 +14,19 @@ public class HpManager : MonoBehaviour {
 	decimal hpMax;
 	string hpSaveKey = "bossHp";
 
-	// Full HP on a new stage, else the saved HP.
+	// Full HP on a new stage, else the saved HP; a saved 0 (left before the new stage saved its HP)
+	// counts as none.
 	public void InitHpData(bool isSetHpMax)
 	{
 		hpMax = FindObjectOfType<LevelDesignManager>().GetHpMax();
+		hp = PlayerPrefs.HasKey(hpSaveKey) ? decimal.Parse(PlayerPrefs.GetString(hpSaveKey), System.Globalization.CultureInfo.InvariantCulture) : 0;
 
-		if(isSetHpMax || !PlayerPrefs.HasKey(hpSaveKey))
+		if(isSetHpMax || hp <= 0)
 		{
 			SetHp(hpMax);
 		}
 		else
 		{
-			hp = decimal.Parse(PlayerPrefs.GetString(hpSaveKey), System.Globalization.CultureInfo.InvariantCulture);
 			UpdateHpGauge();
 		}
 	}

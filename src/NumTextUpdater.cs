@@ -37,7 +37,8 @@ public class NumTextUpdater : MonoBehaviour {
 
 		timer += Time.deltaTime;
 		float rate = duration > 0 ? Mathf.Clamp01(timer / duration) : 1f;
-		currentNum = rate >= 1f ? toNum : fromNum + (toNum - fromNum) * (decimal)rate;
+		// Whole steps while counting; the target may keep its decimals.
+		currentNum = rate >= 1f ? toNum : fromNum + decimal.Truncate((toNum - fromNum) * (decimal)rate);
 		isCounting = rate < 1f;
 		text.text = NumStringConverter.NumConvertToDispString(currentNum);
 	}

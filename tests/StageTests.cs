@@ -35,6 +35,18 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
+	public void ReloadWithASavedZeroHpStartsAtFullHp()
+	{
+		PlayerPrefs.SetString("bossHp", "0");
+		OpenStage(1);
+		Assert.Equal(1, Find<HpManager>().hpGauge.fillAmount);
+
+		Run("tap 320 718");
+
+		Assert.Equal(29f / 30, Find<HpManager>().hpGauge.fillAmount, 3);
+	}
+
+	[Fact]
 	public void LastStagePlaysItsOwnBgm()
 	{
 		OpenStage(11);
@@ -79,7 +91,7 @@ public class StageTests : GameTest
 	{
 		OpenStage(0);
 		Player.Frame();
-		Assert.Equal(60, PlayerPrefs.GetInt("alreadyPopNum_ball"));
+		Assert.Equal(60, PlayerPrefs.GetInt("alreadyPopNum_coin_ball"));
 		Assert.Equal(10, PlayerPrefs.GetInt("alreadyPopNum_coin"));
 
 		OpenStage(0);
@@ -92,7 +104,7 @@ public class StageTests : GameTest
 	public void TimeAwayPopsTheMissedItemsUpToTheCap()
 	{
 		PlayerPrefs.SetInt("firstBootFlag", 1);
-		PlayerPrefs.SetInt("alreadyPopNum_ball", 75);
+		PlayerPrefs.SetInt("alreadyPopNum_coin_ball", 75);
 		PlayerPrefs.SetString("popDateSaveKey", DateTime.Now.AddSeconds(-100).ToBinary().ToString());
 		OpenStage(0);
 		Player.Frame();
@@ -120,16 +132,19 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
-	public void TappedBallIsNotCollected()
+	public void TappedBallIsCollectedAndTheBossIsNot()
 	{
 		PlayerPrefs.SetInt("firstBootFlag", 1);
-		PlayerPrefs.SetInt("alreadyPopNum_ball", 1);
+		PlayerPrefs.SetInt("alreadyPopNum_coin_ball", 7);
 		OpenStage(0);
 		Player.Frame();
-		Run("tap ball", "wait 0.5");
+		Run("tap 320 718");
+		Assert.Equal(7, Find<PopManager>().GetPopItemNum());
 
-		Assert.Equal(1, Find<PopManager>().GetPopItemNum());
-		Assert.Equal(0, GameMoney.Get());
+		Run("tap ball", "wait 1.5");
+
+		Assert.Equal(6, PlayerPrefs.GetInt("alreadyPopNum_coin_ball"));
+		Assert.Equal(1, GameMoney.Get());
 	}
 
 	[Fact]
@@ -149,6 +164,22 @@ public class StageTests : GameTest
 		Assert.Equal("[bgm] main", Player.Output.Last(line => line.StartsWith("[bgm] ") && line != "[bgm] stop"));
 		Assert.Equal(1, PlayerPrefs.GetInt("specialDialogCount_videoAd"));
 		Assert.InRange(Find<FeverManager>().GetFeverNoticeSec(), 170, 180);
+	}
+
+	[Fact]
+	public void FullGaugeSetDuringAFeverStartsTheNextOne()
+	{
+		OpenStage(0);
+		Find<StatusManager>().statusMasterList[2].lvParamList[0] = 1;
+		FeverManager fever = Find<FeverManager>();
+		fever.SetFeverGaugeMax();
+		Run("wait 0.2");
+		fever.SetFeverGaugeMax();
+
+		Run("wait 1.2");
+
+		Assert.True(fever.isFeverMode());
+		Assert.Equal(2, Player.Output.Count(line => line == "[bgm] fever"));
 	}
 
 	[Fact]
@@ -181,5 +212,10 @@ public class StageTests : GameTest
 
 		Assert.True(Printed("[ad] interstitial show"));
 		Assert.Empty(Notification.Registered);
+
+		int count = Player.Output.Count;
+		Find<HpManager>().DebugKill();
+		Run("wait 0.1", "pause", "resume");
+		Assert.DoesNotContain("[ad] interstitial show", Player.Output.Skip(count));
 	}
 }
