@@ -20,7 +20,7 @@ namespace UnityEngine
 		internal static List<Coroutine> routines = new List<Coroutine>();
 		internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
-		internal static string scene = "", pendingScene, guiPress;
+		internal static string pendingScene, guiPress;
 		internal static double time, last;
 		internal static float deltaTime, sliderValue;
 		internal static bool press, held, wasHeld, guiHit, paused;
@@ -46,7 +46,6 @@ namespace UnityEngine
 			routines = new List<Coroutine>();
 			scenes = new Dictionary<string, Action>();
 			resources = new Dictionary<string, Object>();
-			scene = "";
 			pendingScene = guiPress = null;
 			prefabDepth = buildDepth = frameCount = slider = 0;
 			time = 0;
@@ -67,7 +66,6 @@ namespace UnityEngine
 		{
 			foreach (var g in live.Where(g => g.transform.parent == null && !g.keep).ToList())
 				Kill(g);
-			scene = name;
 			Print("[scene] " + name);
 			Build(scenes[name]);
 		}
