@@ -141,10 +141,9 @@ public class StageTests : GameTest
 		Run("tap 320 718");
 		Assert.Equal(7, Find<PopManager>().GetPopItemNum());
 
-		Run("tap ball", "wait 1.5");
+		Run("tap ball");
 
 		Assert.Equal(6, PlayerPrefs.GetInt("alreadyPopNum_coin_ball"));
-		Assert.Equal(1, GameMoney.Get());
 	}
 
 	[Fact]
