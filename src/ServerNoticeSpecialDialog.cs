@@ -66,9 +66,9 @@ public class ServerNoticeSpecialDialog : MonoBehaviour
 
     public void OnButtonClick()
     {
-        // link_url is appended as is, so the server receives the article id and the target link in
-        // one click request.
-        string url = Define.SERVER_NOTICE_ROOT_URL + "article_click?id=" + data.id + "&link_url=" + data.link_url;
+        // link_url is escaped, so the server receives the article id and the whole target link,
+        // its own query included, in one click request.
+        string url = Define.SERVER_NOTICE_ROOT_URL + "article_click?id=" + data.id + "&link_url=" + System.Uri.EscapeDataString(data.link_url);
         Application.OpenURL(url);
     }
 }

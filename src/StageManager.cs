@@ -330,8 +330,8 @@ public class StageManager : MonoBehaviour {
 			float captureRectHeight = 348f * (height/1136f);
 
 			// The y value is measured from the bottom in screen space, so the capture takes the
-			// top strip of the camera area.
-			Rect rect = new Rect(Screen.width * r.x, height - captureRectHeight, captureRectWidth, captureRectHeight);
+			// top strip of the camera area, above its letterbox offset.
+			Rect rect = new Rect(Screen.width * r.x, Screen.height * r.y + height - captureRectHeight, captureRectWidth, captureRectHeight);
 			
 			ScreenShot.Instance.TakeRect(rect, (string imagePath)=>{ 
 			

@@ -207,12 +207,15 @@ public class StatusManager : MonoBehaviour
 	{
 		List<decimal> numList = new List<decimal>();
 
-		// One number per line; blank lines, including a trailing newline, make decimal.Parse
-		// throw.
+		// One number per line; blank lines, including a trailing newline, are skipped.
 		string[] numArray = text.Split('\n');
 
 		for(int i = 0; i < numArray.Length; i++)
 		{
+			if(numArray[i].Trim() == "")
+			{
+				continue;
+			}
 			numList.Add(decimal.Parse(numArray[i]));
 		}
 

@@ -67,6 +67,22 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
+	public void MasterTextWithBlankLinesOrATrailingNewlineSetsUpEveryStatus()
+	{
+		GameObject obj = new GameObject("StatusManager");
+		obj.SetActive(false);
+		StatusManager status = obj.AddComponent<StatusManager>();
+		status.statusMasterList.Add(new StatusMaster { id = "attack", requireLvUpMoneyListText = "10\n\n30\n", lvParamListText = "1\n2\n4\n" });
+		status.statusMasterList.Add(new StatusMaster { id = "moneyRate", requireLvUpMoneyListText = "20", lvParamListText = "1\n1.5" });
+		obj.SetActive(true);
+
+		Assert.Equal(3, status.GetStatusMaxLv("attack"));
+		Assert.Equal(2, status.GetLvParamForNextLv("attack"));
+		Assert.Equal(1, status.GetStatusLv("moneyRate"));
+		Assert.Equal(20, status.GetRequireMoneyForNextLv("moneyRate"));
+	}
+
+	[Fact]
 	public void UnpaidPackRaisesNothingAndSaysSo()
 	{
 		OpenStage(0);

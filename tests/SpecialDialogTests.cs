@@ -128,7 +128,7 @@ public class SpecialDialogTests : GameTest
 			Assert.StartsWith("新版本已发布", notice.textWithImage.text);
 			Assert.Equal(64, notice.image.sprite.texture.width);
 			Run("click yes", "wait 0.1");
-			Assert.True(Printed("[url] http://localhost:8765/article_click?id=1&link_url=http://localhost:8765/news/version"));
+			Assert.True(Printed("[url] http://localhost:8765/article_click?id=1&link_url=http%3A%2F%2Flocalhost%3A8765%2Fnews%2Fversion"));
 
 			OpenStage(0);
 			Run("wait 1");
