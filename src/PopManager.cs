@@ -20,7 +20,7 @@ public class PopManager : MonoBehaviour {
 	public int MAX_POP_NUM = 80;
 	public int INIT_BALL_POP_NUM = 60;
 	public int INIT_COIN_POP_NUM = 10;
-	private string alereadyPopNumSaveKey = "alreadyPopNum";
+	private string alreadyPopNumSaveKey = "alreadyPopNum";
 	private string popDateSaveKey = "popDateSaveKey";
 	private string firstBootFlagName = "firstBootFlag";
 
@@ -182,17 +182,17 @@ public class PopManager : MonoBehaviour {
 	}
 
 	private int _getAlreadyPopItemNumFromTag (string tag) {
-		return PlayerPrefs.GetInt (alereadyPopNumSaveKey + "_" + tag, 0);
+		return PlayerPrefs.GetInt (alreadyPopNumSaveKey + "_" + tag, 0);
 	}
 
 	private void _addAlreadyPopItemNum (string tag) {
 		Debug.Log ("add: " + tag);
-		PlayerPrefs.SetInt (alereadyPopNumSaveKey + "_" + tag, _getAlreadyPopItemNumFromTag (tag) + 1);
+		PlayerPrefs.SetInt (alreadyPopNumSaveKey + "_" + tag, _getAlreadyPopItemNumFromTag (tag) + 1);
 	}
 
 	public void minusAlreadyPopItemNum (string tag) {
 		Debug.Log ("minus: " + tag);
-		PlayerPrefs.SetInt (alereadyPopNumSaveKey + "_" + tag, _getAlreadyPopItemNumFromTag (tag) - 1);
+		PlayerPrefs.SetInt (alreadyPopNumSaveKey + "_" + tag, _getAlreadyPopItemNumFromTag (tag) - 1);
 		// Five or fewer items left triggers the special dialog check.
 		if (_getAlreadyPopItemNumSum () <= 5) {
 			// クリックの特別ダイアログ
