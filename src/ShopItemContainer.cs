@@ -34,7 +34,7 @@ public class ShopItemContainer : MonoBehaviour
         string subText = string.Empty;
 
         // At max level the row shows the current value with a limit label instead of current→next.
-        if (statusData.isNextLvAbailable)
+        if (statusData.isNextLvAvailable)
         {
             subText = NumStringConverter.NumConvertToDispString(statusData.lvParam) + statusData.lvParamUnitName + "→"
                     + NumStringConverter.NumConvertToDispString(statusData.lvParamForNextLv) + statusData.lvParamUnitName;
@@ -47,7 +47,7 @@ public class ShopItemContainer : MonoBehaviour
         this.subText.text = subText;
 
         // 購入ボタンのテキスト
-        if (statusData.isNextLvAbailable)
+        if (statusData.isNextLvAvailable)
         {
             purchaseButton.GetComponentInChildren<Text>().text = NumStringConverter.NumConvertToDispString(statusData.requireMoneyForNextLv) + string.Empty;
         }
@@ -84,7 +84,7 @@ public class ShopItemContainer : MonoBehaviour
     public void UpdateIsCanBuyStatus()
     {
         //  Lv最大で無い && 必要金額以上持っている場合は購入ボタンを有効化する
-        if (statusData.isNextLvAbailable && GameMoney.Get() >= statusData.requireMoneyForNextLv)
+        if (statusData.isNextLvAvailable && GameMoney.Get() >= statusData.requireMoneyForNextLv)
         {
             purchaseButton.interactable = true;
         }

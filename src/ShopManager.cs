@@ -147,7 +147,7 @@ public class ShopManager : MonoBehaviour
         {
             // Uses lastMoney, so callers must update it first; any one affordable, non-max status
             // lights the badge.
-            if (dataList[i].isNextLvAbailable && lastMoney >= dataList[i].requireMoneyForNextLv)
+            if (dataList[i].isNextLvAvailable && lastMoney >= dataList[i].requireMoneyForNextLv)
             {
                 isCanPurchase = true;
                 break;

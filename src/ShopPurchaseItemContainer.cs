@@ -152,7 +152,7 @@ public class ShopPurchaseItemContainer : MonoBehaviour
 
         string subText = string.Empty;
 
-        if (statusData.isNextLvAbailable)
+        if (statusData.isNextLvAvailable)
         {
             // Preview value is the parameter after upLvNum levels, not just the next one.
             subText = NumStringConverter.NumConvertToDispString(statusData.lvParam) + statusData.lvParamUnitName + "→"

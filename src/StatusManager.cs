@@ -30,7 +30,7 @@ public class StatusData
 	public decimal lvParam;
 	public decimal lvParamForNextLv;
 	public string lvParamUnitName;
-	public bool isNextLvAbailable; //次のレベルが利用可能か
+	public bool isNextLvAvailable; //次のレベルが利用可能か
 }
 
 public class StatusManager : MonoBehaviour 
@@ -85,7 +85,7 @@ public class StatusManager : MonoBehaviour
 		data.lvParam = GetLvParam(data.id);
 		data.lvParamForNextLv = GetLvParamForNextLv(data.id);
 		data.lvParamUnitName = master.lvParamUnitName;
-		data.isNextLvAbailable = GetStatusMaxLv(id) > data.currentLv;
+		data.isNextLvAvailable = GetStatusMaxLv(id) > data.currentLv;
 
 		return data;
 	}
