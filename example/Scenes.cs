@@ -159,7 +159,7 @@ public static class Scenes
 		review2.otherSpecialDialogResultList.Add(Result("review1", SpecialDialogResult.SELECT_NO));
 		SpecialDialogMaster videoAd = Master("videoAd", 0, 11, "看视频广告就能马上进入狂热！", "yes no");
 		videoAd.feverEndTiming = true;
-		videoAd.reuqireUnityAdsReady = true;
+		videoAd.requireUnityAdsReady = true;
 		videoAd.dispPerCount = 2;
 		videoAd.onlyOnce = false;
 		SpecialDialogMaster share1 = Master("share1", 0, 11, "分享给朋友就送你硬币！", "line twitter close");

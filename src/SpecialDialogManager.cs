@@ -99,7 +99,7 @@ public class SpecialDialogManager : MonoBehaviour
         }
 
         // UnityAds
-        if (masterData.reuqireUnityAdsReady && !UnityAds.IsReady())
+        if (masterData.requireUnityAdsReady && !UnityAds.IsReady())
         {
             return false;
         }

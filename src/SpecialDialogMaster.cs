@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using UnityEngine.Serialization;
 
 /// <summary>
 /// Inspector-set rules for when a special dialog may appear.
@@ -18,7 +19,8 @@ public class SpecialDialogMaster
     /// Zero or less means every eligible check; N means every Nth.
     /// </summary>
     public int dispPerCount;
-    public bool reuqireUnityAdsReady;
+    [FormerlySerializedAs("reuqireUnityAdsReady")]
+    public bool requireUnityAdsReady;
     public bool feverEndTiming;
     public bool stageStartTiming;
     public bool popMinTiming;
