@@ -65,7 +65,7 @@ public class HpManager : MonoBehaviour {
 	}
 
 	// Fills the gauge from empty to full over a moment, for the start of a new stage.
-	public void PlayHpGaugeMinMaxAnimaiton()
+	public void PlayHpGaugeMinMaxAnimation()
 	{
 		StartCoroutine(HpGaugeMinMaxAnimation());
 	}

@@ -317,9 +317,9 @@ public class StageManager : MonoBehaviour {
 		StartCoroutine(DelayCallback(6, ()=>{
 
 			//今のカメラの描画領域を出してみる
-			AspectCamera mAspectCamera = FindObjectOfType<AspectCamera>();
+			AspectCamera aspectCamera = FindObjectOfType<AspectCamera>();
 
-			Rect r = mAspectCamera.GetCameraRect();
+			Rect r = aspectCamera.GetCameraRect();
 
 			float width = Screen.width * r.width;
 			float height = Screen.height * r.height;
@@ -450,7 +450,7 @@ public class StageManager : MonoBehaviour {
 		yield return new WaitForSeconds(1);
 
 		//ゲージを動かす
-		hpManager.PlayHpGaugeMinMaxAnimaiton();
+		hpManager.PlayHpGaugeMinMaxAnimation();
 
 
 		//ポップエフェクトを生成
@@ -464,7 +464,7 @@ public class StageManager : MonoBehaviour {
 
 		//アニメ取る
 		Animation charaPopEffectAnimation = charaPopEffect.GetComponent<Animation>();
-		Animation displayNamePopEffectAniamtion = displayNamePopEffect.GetComponent<Animation>();
+		Animation displayNamePopEffectAnimation = displayNamePopEffect.GetComponent<Animation>();
 
 		// The name pop is shown only for stages 1 to 11; elsewhere the loop waits on the character
 		// pop alone.
@@ -477,7 +477,7 @@ public class StageManager : MonoBehaviour {
 		while(true)
 		{
 			//ポップアニメが両方終わったら次へ
-			if( charaPopEffectAnimation.IsAnimationEnd() && (!isDispNamePopEffect || displayNamePopEffectAniamtion.IsAnimationEnd()))
+			if( charaPopEffectAnimation.IsAnimationEnd() && (!isDispNamePopEffect || displayNamePopEffectAnimation.IsAnimationEnd()))
 			{
 				break;
 			}

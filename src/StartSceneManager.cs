@@ -23,10 +23,10 @@ public class StartSceneManager : MonoBehaviour {
 
 
 		int storyLv = FindObjectOfType<LevelManager>().getCurrentLevelStory();
-		int stagyLv = FindObjectOfType<LevelManager>().getCurrentLevelStage();
+		int stageLv = FindObjectOfType<LevelManager>().getCurrentLevelStage();
 
 		//初回起動時
-		if(storyLv == 0 && stagyLv == 0)
+		if(storyLv == 0 && stageLv == 0)
 		{
 			if(GoogleAnalytics.instance)
 			{
