@@ -131,7 +131,7 @@ public class PopManager : MonoBehaviour {
 				target.x += Random.Range (-2.5f, 2.5f);
 				target.y += Random.Range (-2.0f, 2.0f);
 			}
-			GameObject newItemObj = Instantiate (itemPrefab, target, transform.rotation) as GameObject;
+			Instantiate (itemPrefab, target, transform.rotation);
 		}
 	}
 

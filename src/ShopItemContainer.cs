@@ -49,7 +49,7 @@ public class ShopItemContainer : MonoBehaviour
         // 購入ボタンのテキスト
         if (statusData.isNextLvAvailable)
         {
-            purchaseButton.GetComponentInChildren<Text>().text = NumStringConverter.NumConvertToDispString(statusData.requireMoneyForNextLv) + string.Empty;
+            purchaseButton.GetComponentInChildren<Text>().text = NumStringConverter.NumConvertToDispString(statusData.requireMoneyForNextLv);
         }
         else
         {

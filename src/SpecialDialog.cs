@@ -183,7 +183,7 @@ public class SpecialDialog : MonoBehaviour
         // Reward is the moneyRate parameter times 500, truncated to int first; e.g. 2.5 gives
         // 2×500 = 1000 coins.
         int reward = (int)FindObjectOfType<StatusManager>().GetLvParam("moneyRate") * 500;
-		GameMoney.Add((decimal)reward);
+		GameMoney.Add(reward);
         // Shown after a 1s delay so it appears once the share or review step has begun.
         FindObjectOfType<StageManager>().DelayDispTitleDialog("收下了\n\0\0" + reward.ToString() + "硬币\n作为回礼！\0"
 			, 1f, "money");

@@ -180,8 +180,7 @@ public class SpecialDialogManager : MonoBehaviour
     private SpecialDialogResult GetSpecialDialogResult(string id)
     {
         // Missing keys read as 0, which is expected to be SpecialDialogResult.NONE.
-        int result = PlayerPrefs.GetInt(GetSpecialDialogResultSaveKey(id), 0);
-        return (SpecialDialogResult)System.Enum.ToObject(typeof(SpecialDialogResult), result);
+        return (SpecialDialogResult)PlayerPrefs.GetInt(GetSpecialDialogResultSaveKey(id), 0);
     }
 
     // 特殊ダイアログの結果セット
@@ -259,8 +258,7 @@ public class SpecialDialogManager : MonoBehaviour
         else
         {
             Debug.Log(www.error);
-            serverNoticeData[] emptyDataList = new serverNoticeData[0];
-            callback(emptyDataList);
+            callback(new serverNoticeData[0]);
         }
     }
 

@@ -182,8 +182,7 @@ public class StageManager : MonoBehaviour {
 				// Set only when the player accepts; declining lets the dialog appear again later.
 				PlayerPrefs.SetInt(reviewFlagName, 1); 
 
-				string url = Define.STORE_URL;
-				Application.OpenURL(url);
+				Application.OpenURL(Define.STORE_URL);
 			}
 
 		});
