@@ -325,8 +325,8 @@ public class StageManager : MonoBehaviour {
 
 			// Width scales with the camera width; height is 348 units of a 1136-unit-high layout.
 			// With a 640x1136 camera area the rect is 640x348.
-			float captureRectWidth = 640f * (width/640f);
-			float captureRectHeight = 348f * (height/1136f);
+			float captureRectWidth = aspectCamera.width * (width/aspectCamera.width);
+			float captureRectHeight = 348f * (height/aspectCamera.height);
 
 			// The y value is measured from the bottom in screen space, so the capture takes the
 			// top strip of the camera area, above its letterbox offset.
